@@ -17,6 +17,7 @@ namespace Silverlight
         internal static UIElement Shown;
         internal static int Frame;
         internal static readonly List<UIElement> PendingLoaded = new List<UIElement>();
+        readonly Application application;
 
         /// <summary>Constructs the application, raises Startup, shows RootVisual and raises its Loaded.</summary>
         public Host(Type applicationType)
@@ -27,13 +28,12 @@ namespace Silverlight
             Dispatcher.Queue.Clear();
             CompositionTarget.Handlers = null;
             Storyboard.Running.Clear();
-            Application = (Application)Activator.CreateInstance(applicationType);
-            Guard(Application.RaiseStartup);
-            Shown = Application.RootVisual;
+            application = (Application)Activator.CreateInstance(applicationType);
+            Guard(application.RaiseStartup);
+            Shown = application.RootVisual;
             Guard(Shown.RaiseLoaded);
         }
 
-        public Application Application { get; }
         public UIElement RootVisual => Shown;
         public int FrameCount => Frame;
 
@@ -92,7 +92,7 @@ namespace Silverlight
             }
             catch (Exception exception)
             {
-                if (!Application.Report(exception)) throw;
+                if (!application.Report(exception)) throw;
             }
         }
     }
