@@ -449,7 +449,7 @@ namespace RotationControlledDirection
                 tankMovement2.Y = 0;
                 tankRotate2.Angle = 180;
             }
-            attackAction.Tank_Hit -= new EventHandler<TankHitEventArgs>(attackAction_Tank_Hit);
+            ((missile)sender).Tank_Hit -= new EventHandler<TankHitEventArgs>(attackAction_Tank_Hit);
         }
         /// <summary>
         /// Keys only set held flags; the frame loop polls them, so key auto-repeat does not change

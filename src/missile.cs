@@ -90,13 +90,12 @@ namespace RotationControlledDirection
                             Explode.Begin();
                         }
                     }
-                    // Only the tank branch unhooks here; after an obstacle hit the handler stays
-                    // attached but does nothing because MissileCollision is set.
                     CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
 
                 } else if (VisualObject.Count() > 26) {
                     MissileCollision = true;
                     Explode.Begin();
+                    CompositionTarget.Rendering -= new EventHandler(CompositionTarget_Rendering);
                 }
             }
         }

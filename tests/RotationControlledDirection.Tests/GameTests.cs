@@ -216,6 +216,12 @@ namespace RotationControlledDirection.Tests
             host.Hold(1, Key.I);
             host.RunFrames(60);
             Assert.Equal(80, Find<UIElement>("tank1HealthBar").Width);
+
+            // The older shell hits while a newer one is in flight; the newer one's hit counts too.
+            host.Hold(43, Key.W);
+            Assert.Equal(100, bar2.Width);
+            host.RunFrames(60);
+            Assert.Equal(60, bar2.Width);
         }
 
         [Fact]
