@@ -59,13 +59,8 @@ namespace RotationControlledDirection
                 MissileMovement.Y = MissileMovement.Y + (Math.Sin(AngleOfAttack / 360.0d * 2.0d * 3.14159d) * 5);
                 // Hit testing uses the missile's current point in host coordinates, limited to
                 // elements under the missile's parent.
-                var VisualObject = VisualTreeHelper.FindElementsInHostCoordinates(new Point(Canvas.GetLeft(this), Canvas.GetTop(this))
-                                                                          {
-                                                                              X =
-                                                                                  MissileMovement.X + MissileOffsetX,
-                                                                              Y =
-                                                                                  MissileMovement.Y + MissileOffsetY
-                                                                          }, Parent as UIElement);
+                var VisualObject = VisualTreeHelper.FindElementsInHostCoordinates(new Point(MissileMovement.X + MissileOffsetX,
+                                                                                            MissileMovement.Y + MissileOffsetY), Parent as UIElement);
                 // Element counts above 39 at that point are treated as touching a tank, counts
                 // from 27 to 39 as touching another obstacle; the counts depend on how many
                 // elements the parent tree stacks there.
