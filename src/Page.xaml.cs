@@ -369,14 +369,14 @@ namespace RotationControlledDirection
             {
                 if (TrackDelayCount > TrackDelay)
                 {
-                    tracks generateMovement;
-                    generateMovement = new tracks();
-                    LayoutRoot.Children.Add(generateMovement);
-                    Canvas.SetLeft(generateMovement, Canvas.GetLeft(tank));
-                    Canvas.SetTop(generateMovement, Canvas.GetTop(tank));
-                    generateMovement.TrackRotate.Angle = tankRotate.Angle;
-                    generateMovement.TrackMovement.X = tankMovement.X;
-                    generateMovement.TrackMovement.Y = tankMovement.Y;
+                    tracks treadMark;
+                    treadMark = new tracks();
+                    LayoutRoot.Children.Add(treadMark);
+                    Canvas.SetLeft(treadMark, Canvas.GetLeft(tank));
+                    Canvas.SetTop(treadMark, Canvas.GetTop(tank));
+                    treadMark.TrackRotate.Angle = tankRotate.Angle;
+                    treadMark.TrackMovement.X = tankMovement.X;
+                    treadMark.TrackMovement.Y = tankMovement.Y;
 
                     TrackDelayCount = 0;
                 }
@@ -387,14 +387,14 @@ namespace RotationControlledDirection
             {
                 if (TrackDelayCount2 > TrackDelay)
                 {
-                    tracks generateMovement;
-                    generateMovement = new tracks();
-                    LayoutRoot.Children.Add(generateMovement);
-                    Canvas.SetLeft(generateMovement, Canvas.GetLeft(tank2));
-                    Canvas.SetTop(generateMovement, Canvas.GetTop(tank2));
-                    generateMovement.TrackRotate.Angle = tankRotate2.Angle;
-                    generateMovement.TrackMovement.X = tankMovement2.X;
-                    generateMovement.TrackMovement.Y = tankMovement2.Y;
+                    tracks treadMark;
+                    treadMark = new tracks();
+                    LayoutRoot.Children.Add(treadMark);
+                    Canvas.SetLeft(treadMark, Canvas.GetLeft(tank2));
+                    Canvas.SetTop(treadMark, Canvas.GetTop(tank2));
+                    treadMark.TrackRotate.Angle = tankRotate2.Angle;
+                    treadMark.TrackMovement.X = tankMovement2.X;
+                    treadMark.TrackMovement.Y = tankMovement2.Y;
 
                     TrackDelayCount2 = 0;
                 }
