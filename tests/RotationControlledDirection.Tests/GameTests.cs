@@ -15,7 +15,7 @@ using Xunit;
 
 namespace RotationControlledDirection.Tests
 {
-    /// <summary>The game's jobs, through App and Page as the host starts them, read from their named elements.</summary>
+    /// <summary>The game played through App and Page as the host starts them, read from their named elements.</summary>
     public class GameTests
     {
         readonly Host host = new Host(typeof(App));
